@@ -1,0 +1,9 @@
+namespace CDSystem.Driver.Core.Interface
+{
+    /// <summary>
+    /// A detector
+    /// </summary>
+    public interface IDete
+    {
+    }
+}
