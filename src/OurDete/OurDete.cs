@@ -282,7 +282,7 @@ namespace OurDete
             var buf = _sendManager.SendWithRespect(strCmd, "HF");
             if (null != buf)
             {
-                if (buf.Length <= 7)
+                if (buf.Length < 5)
                 {
                     return false;
                 }
@@ -695,9 +695,9 @@ namespace OurDete
 
                 var scanRange = new ScanRange() { Start = Convert.ToInt32(res[1], 16), End = Convert.ToInt32(res[2], 16) };
                 var itemCount = Convert.ToInt32(res[3], 16);
-                var a = scanRange.Start - scanRange.End + 1;
+                var a = scanRange.End - scanRange.Start + 1;
                 var b = res[4].Length / itemCount;
-                if (a != b)
+                if (a != itemCount)
                 {
                     return null;
                 }
@@ -705,7 +705,7 @@ namespace OurDete
                 List<float> lstAbsorbValues = new List<float>();
                 for (int i = 0; i < itemCount; i++)
                 {
-                    int dwAbsorbance = Convert.ToInt32(res[4].Substring(i, itemCount), 16);
+                    int dwAbsorbance = Convert.ToInt32(res[4].Substring(i * b, b), 16);
 
                     int dwError = dwAbsorbance / 0x400000;
                     int dwSignBit = 0 != (dwAbsorbance & 0x200000) ? -1 : 1;
@@ -753,7 +753,7 @@ namespace OurDete
         /// </summary>
         public bool ScanIntensity()
         {
-            var buf = _sendManager.SendWithRespect("#SIr\n", "STr");
+            var buf = _sendManager.SendWithRespect("#SIr\n", "SIr");
             if (null != buf)
             {
                 if (buf.StartsWith("SIr"))
