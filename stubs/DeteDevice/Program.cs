@@ -79,7 +79,7 @@ namespace DeteDevice
                 case "#LLr": return $"LLr:01:{LampHours():0000.0}";
                 case "#LPr": return _lampOn ? "LPrT" : "LPrF";
                 case "#ZRr": return _zeroed ? "ZRrT" : "ZRrF";
-                case "#ITr": return "ITr" + Channels((i, c) => $"{c}{(int)(Intensity(Wavelengths[i]) * 100)}");
+                case "#ITr": return "ITr" + Intensities();
                 case "#SAr": return ScanLine();
                 case "#SIr": return "SIr";
                 case "#DHwT": return "DHwT";
@@ -166,7 +166,7 @@ namespace DeteDevice
 
                 if (_pushIntensity)
                 {
-                    Write(Channels((i, c) => $"{c}{(int)(Intensity(Wavelengths[i]) * 100)}"));
+                    Write(Intensities());
                 }
             }
         }
@@ -209,6 +209,14 @@ namespace DeteDevice
             return _lampOn ? 20000 / (1 + Math.Abs(wavelength - 250) / 100.0) * Math.Pow(10, -Absorbance(wavelength) / 1000) : 0;
         }
 
+        /// <summary>
+        /// Each channel's intensity times 100
+        /// </summary>
+        private static string Intensities()
+        {
+            return Channels((i, c) => $"{c}{(int)(Intensity(Wavelengths[i]) * 100)}");
+        }
+
         private static double LampHours()
         {
             return _lampHours + (_lampOn ? (DateTime.Now - _lampOnSince).TotalHours : 0);
@@ -219,8 +227,9 @@ namespace DeteDevice
         /// </summary>
         private static string ScanLine()
         {
-            var values = string.Concat(Enumerable.Range(_scanStart, _scanEnd - _scanStart + 1).Select(w => (_lampOn ? (int)(Absorbance(w) * 100) : 0x400000).ToString("X6")));
-            return $"SArX{_scanStart:X}Y{_scanEnd:X}Z{_scanEnd - _scanStart + 1:X}:{values}:000000{(_lampOn ? 1 : 0):D2}000000";
+            var count = _scanEnd - _scanStart + 1;
+            var values = string.Concat(Enumerable.Range(_scanStart, count).Select(w => (_lampOn ? (int)(Absorbance(w) * 100) : 0x400000).ToString("X6")));
+            return $"SArX{_scanStart:X}Y{_scanEnd:X}Z{count:X}:{values}:000000{(_lampOn ? 1 : 0):D2}000000";
         }
     }
 }
