@@ -50,7 +50,7 @@ namespace CDSystem.Driver.Core.Interface
                     var deadline = DateTime.Now.AddMilliseconds(_timeout);
                     while (null == _reply && DateTime.Now < deadline)
                     {
-                        Monitor.Wait(_dataSons, deadline - DateTime.Now);
+                        Monitor.Wait(_dataSons, Math.Max(0, (int)(deadline - DateTime.Now).TotalMilliseconds));
                     }
 
                     _respect = null;

@@ -449,7 +449,7 @@ namespace OurDete
         /// </summary>
         public bool WriteLampState(EnumLampState state)
         {
-            string strCmd = @"#LPw" + state.ToString() + "\n";
+            string strCmd = @"#LPw" + (EnumLampState.Open == state ? "T" : "F") + "\n";
             var buf = _sendManager.SendWithRespect(strCmd, "LPw");
             if (null == buf)
             {
@@ -728,10 +728,10 @@ namespace OurDete
 
                 var status = new StatusCode()
                 {
-                    Status = Convert.ToByte(res[5].Substring(6, 2)),
-                    Err0 = Convert.ToByte(res[5].Substring(8, 2)),
-                    Err1 = Convert.ToByte(res[5].Substring(10, 2)),
-                    Err2 = Convert.ToByte(res[5].Substring(12, 2))
+                    Status = Convert.ToByte(res[5].Substring(6, 2), 16),
+                    Err0 = Convert.ToByte(res[5].Substring(8, 2), 16),
+                    Err1 = Convert.ToByte(res[5].Substring(10, 2), 16),
+                    Err2 = Convert.ToByte(res[5].Substring(12, 2), 16)
                 };
                 var absorbScanResult = new AbsorbScanResult()
                 {

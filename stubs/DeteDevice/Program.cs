@@ -69,7 +69,7 @@ namespace DeteDevice
                 case "#HWr": return "HW1.2";
                 case "#SWr": return "SW2.05";
                 case "#SNr": return "UVD20260042";
-                case "#STr": return $"STr{(_lampOn ? 1 : 0):X2}00000000";
+                case "#STr": return $"STr{Status():X2}00000000";
                 case "#WRr": return $"WRr:{MinWavelength}-{MaxWavelength}";
                 case "#WLr": return "WLr" + Channels((i, c) => $"{c}{Wavelengths[i]:D3}", "");
                 case "#WSr": return $"WSrX{_scanStart:D3}Y{_scanEnd:D3}";
@@ -83,11 +83,11 @@ namespace DeteDevice
                 case "#SAr": return ScanLine();
                 case "#SIr": return "SIr";
                 case "#DHwT": return "DHwT";
-                case "#LPwOpen":
+                case "#LPwT":
                     _lampOnSince = _lampOn ? _lampOnSince : DateTime.Now;
                     _lampOn = true;
                     return echo;
-                case "#LPwClose":
+                case "#LPwF":
                     _lampHours = LampHours();
                     _lampOn = false;
                     return echo;
@@ -217,6 +217,14 @@ namespace DeteDevice
             return Channels((i, c) => $"{c}{(int)(Intensity(Wavelengths[i]) * 100)}");
         }
 
+        /// <summary>
+        /// The status byte: 01 with the lamp on, 10 once zeroed
+        /// </summary>
+        private static int Status()
+        {
+            return (_lampOn ? 1 : 0) | (_zeroed ? 0x10 : 0);
+        }
+
         private static double LampHours()
         {
             return _lampHours + (_lampOn ? (DateTime.Now - _lampOnSince).TotalHours : 0);
@@ -229,7 +237,7 @@ namespace DeteDevice
         {
             var count = _scanEnd - _scanStart + 1;
             var values = string.Concat(Enumerable.Range(_scanStart, count).Select(w => (_lampOn ? (int)(Absorbance(w) * 100) : 0x400000).ToString("X6")));
-            return $"SArX{_scanStart:X}Y{_scanEnd:X}Z{count:X}:{values}:000000{(_lampOn ? 1 : 0):D2}000000";
+            return $"SArX{_scanStart:X}Y{_scanEnd:X}Z{count:X}:{values}:000000{Status():X2}000000";
         }
     }
 }

@@ -167,6 +167,8 @@ namespace OurDete.Tests
                 Assert.Equal(EnumLampState.Close, dete.ReadLampState());
                 dete.InitDeteLampState();
                 Assert.Equal(EnumLampState.Open, dete.ReadLampState());
+                Assert.True(dete.WriteLampState(EnumLampState.Close));
+                Assert.Equal(EnumLampState.Close, dete.ReadLampState());
             });
         }
 
@@ -229,9 +231,10 @@ namespace OurDete.Tests
             WithDete((dete, device) =>
             {
                 dete.InitDeteLampState();
+                Assert.True(dete.Autozero());
                 Assert.True(dete.WriteScanRange(250, 270));
                 var scan = dete.ScanAbsorbance();
-                Assert.Equal((250, 270, 21, 1), (scan.ScanRange.Start, scan.ScanRange.End, scan.ItemCount, (int)scan.StatusCode.Status));
+                Assert.Equal((250, 270, 21, 0x11), (scan.ScanRange.Start, scan.ScanRange.End, scan.ItemCount, (int)scan.StatusCode.Status));
                 Assert.Equal(21, scan.AbsorbValues.Count);
                 Assert.All(scan.AbsorbValues, v => Assert.InRange(v, 0.1f, 1000f));
                 Assert.Equal(scan.AbsorbValues.Max(), scan.AbsorbValues[10]);
