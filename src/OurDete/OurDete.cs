@@ -362,20 +362,20 @@ namespace OurDete
                 }
 
                 string result = buf.Substring(index);
-                var dStructIndexAndLifeTime = new IndexAndLifeTime();
+                var indexAndLifeTime = new IndexAndLifeTime();
                 int idx;
                 if (int.TryParse(result.Substring(4, 2), out idx))
                 {
-                    dStructIndexAndLifeTime.Index = idx;
+                    indexAndLifeTime.Index = idx;
                 }
 
                 float lifetime;
                 if (float.TryParse(result.Substring(7, 6), out lifetime))
                 {
-                    dStructIndexAndLifeTime.LifeTime = lifetime;
+                    indexAndLifeTime.LifeTime = lifetime;
                 }
 
-                return dStructIndexAndLifeTime;
+                return indexAndLifeTime;
             }
             else
             {
@@ -695,9 +695,9 @@ namespace OurDete
 
                 var scanRange = new ScanRange() { Start = Convert.ToInt32(res[1], 16), End = Convert.ToInt32(res[2], 16) };
                 var itemCount = Convert.ToInt32(res[3], 16);
-                var a = scanRange.End - scanRange.Start + 1;
-                var b = res[4].Length / itemCount;
-                if (a != itemCount)
+                var wavelengthCount = scanRange.End - scanRange.Start + 1;
+                var valueLength = res[4].Length / itemCount;
+                if (wavelengthCount != itemCount)
                 {
                     return null;
                 }
@@ -705,7 +705,7 @@ namespace OurDete
                 List<float> lstAbsorbValues = new List<float>();
                 for (int i = 0; i < itemCount; i++)
                 {
-                    int dwAbsorbance = Convert.ToInt32(res[4].Substring(i * b, b), 16);
+                    int dwAbsorbance = Convert.ToInt32(res[4].Substring(i * valueLength, valueLength), 16);
 
                     int dwError = dwAbsorbance / 0x400000;
                     int dwSignBit = 0 != (dwAbsorbance & 0x200000) ? -1 : 1;
@@ -768,24 +768,24 @@ namespace OurDete
         public override List<SignalData> ResolveData()
         {
             var dataList = new List<SignalData>();
-            DataSon fd;
-            if (!this._sendManager.TryFetchDataSon(out fd) || fd.Data == string.Empty)
+            DataSon dataSon;
+            if (!this._sendManager.TryFetchDataSon(out dataSon) || dataSon.Data == string.Empty)
             {
                 return null;
             }
 
-            if (fd.Data.Length < 4)
+            if (dataSon.Data.Length < 4)
             {
                 return null;
             }
 
-            int index = fd.Data.LastIndexOf('A');
+            int index = dataSon.Data.LastIndexOf('A');
             if (index < 0)
             {
                 return null;
             }
 
-            string[] result = fd.Data.Substring(index).Split(new char[] { 'A', 'B', 'C', 'D', ':' });
+            string[] result = dataSon.Data.Substring(index).Split(new char[] { 'A', 'B', 'C', 'D', ':' });
             if (result.Length < 5)
             {
                 return null;
@@ -795,14 +795,14 @@ namespace OurDete
             bool isDoubleA = double.TryParse(result[1], out ret);
             if (isDoubleA)
             {
-                dataList.Add(new SignalData() { DateTime = fd.DateTime, SignalName = SignalEnum.SignalA, Value = ret * 2 / (100 * this.CalibrateFactor) });
+                dataList.Add(new SignalData() { DateTime = dataSon.DateTime, SignalName = SignalEnum.SignalA, Value = ret * 2 / (100 * this.CalibrateFactor) });
             }
 
             double retb;
             bool isDoubleB = double.TryParse(result[3], out retb);
             if (isDoubleB)
             {
-                dataList.Add(new SignalData() { DateTime = fd.DateTime, SignalName = SignalEnum.SignalB, Value = retb * 2 / (100 * this.CalibrateFactor) });
+                dataList.Add(new SignalData() { DateTime = dataSon.DateTime, SignalName = SignalEnum.SignalB, Value = retb * 2 / (100 * this.CalibrateFactor) });
             }
 
             if (result.Length < 8)
@@ -814,14 +814,14 @@ namespace OurDete
             bool isDoubleC = double.TryParse(result[5], out retc);
             if (isDoubleC)
             {
-                dataList.Add(new SignalData() { DateTime = fd.DateTime, SignalName = SignalEnum.SignalC, Value = retc * 2 / (100 * this.CalibrateFactor) });
+                dataList.Add(new SignalData() { DateTime = dataSon.DateTime, SignalName = SignalEnum.SignalC, Value = retc * 2 / (100 * this.CalibrateFactor) });
             }
 
             double retd;
             bool isDoubleD = double.TryParse(result[7], out retd);
             if (isDoubleD)
             {
-                dataList.Add(new SignalData() { DateTime = fd.DateTime, SignalName = SignalEnum.SignalD, Value = retd * 2 / (100 * this.CalibrateFactor) });
+                dataList.Add(new SignalData() { DateTime = dataSon.DateTime, SignalName = SignalEnum.SignalD, Value = retd * 2 / (100 * this.CalibrateFactor) });
             }
 
             return dataList;
