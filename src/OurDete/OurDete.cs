@@ -37,7 +37,7 @@ namespace OurDete
             {
                 Settings1.Default.CalibrateFactor = value;
                 Settings1.Default.Save();
-                _factor = Settings1.Default.CalibrateFactor; ;
+                _factor = Settings1.Default.CalibrateFactor;
             }
         }
 
@@ -506,7 +506,7 @@ namespace OurDete
         /// </summary>
         public bool Autozero()
         {
-            var buf = _sendManager.SendWithRespect(@"#ZRw" + "\n", "ZR");
+            var buf = _sendManager.SendWithRespect("#ZRw\n", "ZR");
             if (null == buf)
             {
                 return false;
@@ -719,7 +719,7 @@ namespace OurDete
                             fAbsorbValue = Single.MinValue;
                             break;
                         default:
-                            fAbsorbValue = (float)(dwAbsorbance & 0x1FFFFF) * dwSignBit / 100.0f;
+                            fAbsorbValue = (dwAbsorbance & 0x1FFFFF) * dwSignBit / 100.0f;
                             break;
                     }
 
@@ -738,7 +738,7 @@ namespace OurDete
                     ScanRange = scanRange,
                     ItemCount = itemCount,
                     StatusCode = status,
-                    AbsorbValues = new List<float>(lstAbsorbValues)
+                    AbsorbValues = lstAbsorbValues
                 };
                 return absorbScanResult;
             }
@@ -792,15 +792,13 @@ namespace OurDete
             }
 
             double ret;
-            bool isDoubleA = double.TryParse(result[1], out ret);
-            if (isDoubleA)
+            if (double.TryParse(result[1], out ret))
             {
                 dataList.Add(new SignalData() { DateTime = dataSon.DateTime, SignalName = SignalEnum.SignalA, Value = ret * 2 / (100 * this.CalibrateFactor) });
             }
 
             double retb;
-            bool isDoubleB = double.TryParse(result[3], out retb);
-            if (isDoubleB)
+            if (double.TryParse(result[3], out retb))
             {
                 dataList.Add(new SignalData() { DateTime = dataSon.DateTime, SignalName = SignalEnum.SignalB, Value = retb * 2 / (100 * this.CalibrateFactor) });
             }
@@ -811,15 +809,13 @@ namespace OurDete
             }
 
             double retc;
-            bool isDoubleC = double.TryParse(result[5], out retc);
-            if (isDoubleC)
+            if (double.TryParse(result[5], out retc))
             {
                 dataList.Add(new SignalData() { DateTime = dataSon.DateTime, SignalName = SignalEnum.SignalC, Value = retc * 2 / (100 * this.CalibrateFactor) });
             }
 
             double retd;
-            bool isDoubleD = double.TryParse(result[7], out retd);
-            if (isDoubleD)
+            if (double.TryParse(result[7], out retd))
             {
                 dataList.Add(new SignalData() { DateTime = dataSon.DateTime, SignalName = SignalEnum.SignalD, Value = retd * 2 / (100 * this.CalibrateFactor) });
             }
