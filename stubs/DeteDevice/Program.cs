@@ -25,7 +25,7 @@ namespace DeteDevice
         private static readonly double[] Zero = new double[4];
         private static string _model = "Y18-UVD";
         private static int _channels = 2;
-        private static int _scanStart = 190;
+        private static int _scanStart = MinWavelength;
         private static int _scanEnd = 400;
         private static int _halfWidth = 5;
         private static int _frequency = 1;
@@ -92,7 +92,7 @@ namespace DeteDevice
                     _lampOn = false;
                     return echo;
                 case "#ZRw":
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < Zero.Length; i++)
                     {
                         Zero[i] = Absorbance(Wavelengths[i]);
                     }
